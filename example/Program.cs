@@ -12,7 +12,7 @@ namespace Word
         {
             string path = Path.Combine(Path.GetTempPath(), "example-dict.db");
             File.Delete(path);
-            DbWord db = new DbWord(path);
+            using DbWord db = new DbWord(path);
             db.Add(new WordInfo { Word = "book", Meaning = "a written work", Type = "n", SoundMark = "bʊk" });
             db.Add(new WordInfo { Word = "book", Meaning = "to reserve", Type = "v", SoundMark = "" });
             db.Add(new WordInfo { Word = "run", Meaning = "to move fast", Type = "v", SoundMark = "" });

@@ -5,7 +5,7 @@ using System.Text;
 using System.Data.SQLite;
 namespace Word
 {
-    public class DbWord
+    public class DbWord : IDisposable
     {
         private SQLiteConnection slConnection;
 
@@ -54,7 +54,7 @@ namespace Word
         {
             // The password goes into the connection string only when it is non-empty; otherwise
             // the database is opened with no Password key.
-            string str = string.Format("Data Source={0};New=False;Version=3;Password=" + passWord , db);
+            string str = string.Format("Data Source={0};New=False;Version=3;Password={1}", db, passWord);
             if(passWord==null || passWord == "")
             {
                  str = string.Format("Data Source={0};New=False;Version=3;", db);
@@ -62,6 +62,14 @@ namespace Word
             slConnection = new SQLiteConnection(str);
             slConnection.Open();
 
+        }
+
+        /// <summary>
+        /// Closes the connection, so the database file is released.
+        /// </summary>
+        public void Dispose()
+        {
+            slConnection.Dispose();
         }
 
         /// <summary>
@@ -133,6 +141,7 @@ namespace Word
                 }
                 catch
                 {
+                    throw;
                 }
             }
 
@@ -151,6 +160,7 @@ namespace Word
                 }
                 catch
                 {
+                    throw;
                 }
             }
 
@@ -159,7 +169,7 @@ namespace Word
 
         /// <summary>
         /// Unlike the other Modify methods, failures are written to the console, with the word
-        /// prefixed, instead of being silently dropped.
+        /// prefixed, instead of being raised.
         /// </summary>
         public void ModifyNode(string word, string note)
         {
@@ -193,6 +203,7 @@ namespace Word
                 }
                 catch
                 {
+                    throw;
                 }
             }
 
@@ -231,11 +242,11 @@ namespace Word
                     command.Parameters.AddWithValue("@soundmark", word.SoundMark);
                     command.ExecuteNonQuery();
                 }
-                catch
+                catch (SQLiteException e) when (e.ResultCode == SQLiteErrorCode.Constraint)
                 {//更新音标和词性
                     // Reached when the insert fails, which the word PRIMARY KEY makes happen for a
                     // word already stored; the existing row is then merged into instead of
-                    // overwritten. Any other insert failure also lands here.
+                    // overwritten. Any other insert failure is raised to the caller.
                     Dravebex.Word.WordInfo info= this.GetWord(word.Word);
                     // Only an empty stored pronunciation is filled; a stored one is never replaced
                     // by a later Add.
@@ -278,9 +289,9 @@ namespace Word
                     command.ExecuteNonQuery();
                     Console.WriteLine(word);
                 }
-                catch
+                catch (SQLiteException e) when (e.ResultCode == SQLiteErrorCode.Constraint)
                 {
-                    // A failed insert means the word probably exists, so its note is filled only
+                    // A duplicate word key means the word exists, so its note is filled only
                     // when empty; an existing note is printed and kept, never replaced.
                     Dravebex.Word.WordInfo info = this.GetWord(word);
                    if(info!=null)
@@ -323,6 +334,7 @@ namespace Word
                 }
                 catch
                 {
+                    throw;
                 }
             }
         }
@@ -333,7 +345,7 @@ namespace Word
           
 
             // Opens its own connection to wd1.db, separate from the instance connection.
-            SQLiteConnection  slConnection= new SQLiteConnection(string.Format("Data Source={0};New=False;Version=3;Password=your_password" , "wd1.db"));
+            using SQLiteConnection  slConnection= new SQLiteConnection(string.Format("Data Source={0};New=False;Version=3;Password=your_password" , "wd1.db"));
             slConnection.Open();
 
            
